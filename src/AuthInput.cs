@@ -1,0 +1,5 @@
+[System.Serializable]
+public class AuthInput  {
+    public int code;
+    public int time;
+}

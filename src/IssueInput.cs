@@ -1,0 +1,8 @@
+using Wellerix;
+
+[System.Serializable]
+public class IssueInput  {
+    public int code;
+    public Issue obj;
+
+}
