@@ -37,6 +37,9 @@ static class App
         // What http_proxy does for the program; an address nothing listens on takes it offline.
         proxy = new WebProxy(server);
         HttpClient.DefaultProxy = proxy;
+        // A test holds its pool thread while frames run; the program's main thread is its own, so
+        // the downloads' callbacks get the threads they would have there.
+        System.Threading.ThreadPool.SetMinThreads(16, 16);
     }
 
     public static string Open(string scene, bool online = true, string folder = null)
