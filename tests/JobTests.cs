@@ -67,6 +67,8 @@ public class JobTests
     public void ScanningPlaysTheVideoOnThePictureAndFloatsItUntilAnotherIsFound()
     {
         App.OpenIssue();
+        Assert.NotNull(GameObject.Find("/Context/video_target_2-front.png_0"));
+        Assert.Null(GameObject.Find("/Context/video_target_2-front.png_0/zi(Clone)"));
         App.Run("see " + App.Picture("2-front.png"), "wait 0.2");
         GameObject target = GameObject.Find("/Context/video_target_2-front.png_0");
         Assert.Contains(target.GetComponent<EasyImageTargetBehaviour>().Target.Id, EasyImageTargetBehaviour.targetList);
@@ -78,7 +80,8 @@ public class JobTests
 
         App.Run("see", "wait 0.1");
         Assert.Empty(EasyImageTargetBehaviour.targetList);
-        Assert.Null(GameObject.Find("/Context/video_target_2-front.png_0"));
+        Assert.True(target.activeSelf);
+        Assert.Null(GameObject.Find("/Context/video_target_2-front.png_0/zi(Clone)"));
         Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, StateOf("/Context/video_2-front.png"));
         Assert.Equal(3, TimeUpdate.Status);
 

@@ -32,7 +32,7 @@ namespace EasyAR
                 HideObjects(trans.GetChild(i));
             }
             if (transform != trans)
-                gameObject.SetActive(false);
+                trans.gameObject.SetActive(false);
         }
 
         void ShowObjects(Transform trans)
@@ -42,7 +42,7 @@ namespace EasyAR
                 ShowObjects(trans.GetChild(i));
             }
             if (transform != trans)
-                gameObject.SetActive(true);
+                trans.gameObject.SetActive(true);
         }
 
         void OnTargetFound(ImageTargetBaseBehaviour behaviour)
