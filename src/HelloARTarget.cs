@@ -72,6 +72,7 @@ public class HelloARTarget : MonoBehaviour
         if (postData.error != null)
         {
             Debug.Log(postData.error);
+            isLoad = false;
         }
         else
         {

@@ -28,9 +28,11 @@ public class Menu : MonoBehaviour {
 			{
 				webView = new GameObject("WebView");
 			}
-			// A component is added on every quick press, even when the WebView object already
-			// exists.
-			UniWebView mWebView = webView.AddComponent<UniWebView>();
+			UniWebView mWebView = webView.GetComponent<UniWebView>();
+			if (mWebView == null)
+			{
+				mWebView = webView.AddComponent<UniWebView>();
+			}
 			mWebView.toolBarShow = true;
 			mWebView.url = "http://www.newsar.example/NewsPaperAR.html";
 			mWebView.Load ();
