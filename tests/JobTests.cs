@@ -67,10 +67,10 @@ public class JobTests
     public void ScanningPlaysTheVideoOnThePictureAndFloatsItUntilAnotherIsFound()
     {
         App.OpenIssue();
-        Assert.NotNull(GameObject.Find("/Context/video_target_2-front.png_0"));
+        GameObject target = GameObject.Find("/Context/video_target_2-front.png_0");
+        Assert.NotNull(target);
         Assert.Null(GameObject.Find("/Context/video_target_2-front.png_0/zi(Clone)"));
         App.Run("see " + App.Picture("2-front.png"), "wait 0.2");
-        GameObject target = GameObject.Find("/Context/video_target_2-front.png_0");
         Assert.Contains(target.GetComponent<EasyImageTargetBehaviour>().Target.Id, EasyImageTargetBehaviour.targetList);
         Assert.NotNull(GameObject.Find("/Context/video_target_2-front.png_0/zi(Clone)"));
         Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, StateOf("/Context/video_2-front.png"));
