@@ -141,16 +141,16 @@ public class HelloARTarget : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        int com = 0, floatVideo = 0, disappear = 0, scaned = 0;
+        int downloading = 0, floatVideo = 0, disappear = 0, scaned = 0;
         
         for (int i = 0; i < LoadTargetImageList.Count; i++)
         {
             LoadTargetImage targetImage = LoadTargetImageList[i];
-            if (targetImage.getStatus() == LoadTargetImage.APP_STATUS.COM)
+            if (targetImage.getStatus() == LoadTargetImage.APP_STATUS.DOWNLOADING)
             {
-                com++;
+                downloading++;
             }
-            if (targetImage.getStatus() == LoadTargetImage.APP_STATUS.DOWNLOAD)
+            if (targetImage.getStatus() == LoadTargetImage.APP_STATUS.LOADED)
             {
                 int ori = targetImage.getNewOri();
                 if (ori == 1)

@@ -9,9 +9,9 @@ public class LoadTargetImage{
 
 	public class APP_STATUS
 	{
-		public static readonly int COM = 0;//下载中
+		public static readonly int DOWNLOADING = 0;//下载中
 		public static readonly int TOLOAD = 1;//图片已在本地
-		public static readonly int DOWNLOAD = 2;//已加载
+		public static readonly int LOADED = 2;//已加载
 	}
 
 	private Target target;

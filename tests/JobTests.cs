@@ -59,7 +59,7 @@ public class JobTests
         }
         Assert.Null(Context.FindChild("video_target_2-city.png_0"));
         LoadTargetImage missing = UnityEngine.Object.FindObjectOfType<HelloARTarget>().LoadTargetImageList.Single(t => t.getTarget().target_image == "2-city.png");
-        Assert.Equal(LoadTargetImage.APP_STATUS.COM, missing.getStatus());
+        Assert.Equal(LoadTargetImage.APP_STATUS.DOWNLOADING, missing.getStatus());
         Assert.Equal("正在加载：50 %", GameObject.Find("/Canvas/Loading").GetComponent<Text>().text);
     }
 
