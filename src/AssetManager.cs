@@ -48,7 +48,7 @@ public class AssetManager
         string text=string.Empty;
         while ((line = sr.ReadLine()) != null)
         {
-            text += line.ToString();
+            text += line;
         }
         sr.Close();
 

@@ -101,7 +101,7 @@ public class HelloARTarget : MonoBehaviour
         if (fileName != null) {
             AssetManager assetManager = new AssetManager();
             string text = assetManager.readIssue(Id + "@" + fileName);
-            IssueInput input = JsonUtility.FromJson<IssueInput>(text.ToString());
+            IssueInput input = JsonUtility.FromJson<IssueInput>(text);
             Issue issue = input.obj;
             show_title.text = issue.issue_name;
             loadedIssueId = issue.issue_id;
@@ -172,7 +172,7 @@ public class HelloARTarget : MonoBehaviour
                 wait.transform.localScale = targetImage.getLocalScale() * wait_scale;
                 wait.name = "video_wait_" + target_image_name;
                 wait.SetActive(false);
-                vTarget.transform.localScale = targetImage.getLocalScale() * 1f;
+                vTarget.transform.localScale = targetImage.getLocalScale();
                 vTarget.name = "video_" + target_image_name;
                 vTarget.SetActive(false);
                 AssetManager assetManager = new AssetManager();

@@ -38,7 +38,7 @@ public class LoadHistory : MonoBehaviour {
             for (int j = 0; j < helloARTarget.LoadTargetImageList.Count; j++) {
                 string target_image_name = helloARTarget.LoadTargetImageList[j].getTarget().target_image;
                 Debug.Log(target_image_name);
-                if ((("video_target_" + target_image_name + "_0")).Equals(target.name))
+                if (("video_target_" + target_image_name + "_0").Equals(target.name))
                 {
                     helloARTarget.LoadTargetImageList.RemoveAt(j);
                 }
@@ -97,8 +97,8 @@ public class LoadHistory : MonoBehaviour {
                 {
                     continue;
                 }
-                Debug.Log(string.Empty+ sArray1[0]);
-                Debug.Log(string.Empty + sArray1[1]);
+                Debug.Log(sArray1[0]);
+                Debug.Log(sArray1[1]);
                 string issue_name = sArray1[1];
                 int issue_id = int.Parse(sArray1[0]);
                 GameObject item = Instantiate(itemUI);

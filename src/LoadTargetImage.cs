@@ -17,7 +17,7 @@ public class LoadTargetImage{
 	private Target target;
 	private AssetManager assetManager;
 	private int ready;
-	private Wellerix.DownLoadSession down;
+	private DownLoadSession down;
 	private VideoTarget videoTarget;//是视频目标
 
 	public LoadTargetImage (Target target)
@@ -27,7 +27,7 @@ public class LoadTargetImage{
 		bool checkImage = assetManager.checkImage(target.target_image);
 		// The session is created even when the image exists, so getStatus can poll it in every
 		// state.
-		down = new Wellerix.DownLoadSession(target.target_image);
+		down = new DownLoadSession(target.target_image);
 		if (checkImage) {
 			//if image is exist,it is ok needn't download
 			ready = 1;
@@ -87,7 +87,7 @@ public class LoadTargetImage{
 			//if old ready is true ,no need to check and direct use
 			return ready;
 		}
-		if (down.getStatus () == Wellerix.DOWN_STATUS.DONE)
+		if (down.getStatus () == DOWN_STATUS.DONE)
 		{
 			ready = 1;
 		}

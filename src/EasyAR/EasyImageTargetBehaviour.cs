@@ -54,7 +54,7 @@ namespace EasyAR
             for (int i=0; i < global::VideoTarget.playedList.Count; i++)
             {
                 GameObject vG;
-                vG = GameObject.Find("/Context/video_" + global::VideoTarget.playedList[i] + "");
+                vG = GameObject.Find("/Context/video_" + global::VideoTarget.playedList[i]);
                 if (vG != null) { vG.SetActive(false); }
             }
         }

@@ -6,7 +6,7 @@ namespace Wellerix
 {
     public class DOWN_STATUS
     {
-        public static readonly int READY;
+        public static readonly int READY = 0;
         public static readonly int ING = 1;
         public static readonly int DONE = 2;
         public static readonly int FAIL = 3;
@@ -30,12 +30,12 @@ namespace Wellerix
             assetManager = new AssetManager();
             download_url = "http://newsar.example:8080//NewsPaper/Upload/Image.jsp?image=" + image_name;
             download_save_path = assetManager.getImagePath(image_name);
-            status = (Wellerix.DOWN_STATUS.READY);
+            status = DOWN_STATUS.READY;
             prograss = 0;
         }
         public void start()
         {
-            status = (Wellerix.DOWN_STATUS.ING);
+            status = DOWN_STATUS.ING;
             prograss = 0;
             DownLoadFile();
         }
@@ -79,10 +79,10 @@ namespace Wellerix
             {
                 Debug.LogError("Error");
                 prograss = 0;
-                status = Wellerix.DOWN_STATUS.FAIL;
+                status = DOWN_STATUS.FAIL;
                 return;
             }
-            status = Wellerix.DOWN_STATUS.DONE;
+            status = DOWN_STATUS.DONE;
         }
     }
 
