@@ -92,15 +92,15 @@ public class LoadHistory : MonoBehaviour {
             FileInfo[] files = dir.GetFiles();
             for (int i = 0; i < files.Length; i++)
             {
-                string[] sArray1 = files[i].Name.Split('@');
-                if (sArray1.Length < 2)
+                string[] nameParts = files[i].Name.Split('@');
+                if (nameParts.Length < 2)
                 {
                     continue;
                 }
-                Debug.Log(sArray1[0]);
-                Debug.Log(sArray1[1]);
-                string issue_name = sArray1[1];
-                int issue_id = int.Parse(sArray1[0]);
+                Debug.Log(nameParts[0]);
+                Debug.Log(nameParts[1]);
+                string issue_name = nameParts[1];
+                int issue_id = int.Parse(nameParts[0]);
                 GameObject item = Instantiate(itemUI);
                 item.transform.FindChild("Name").GetComponent<Text>().text = issue_name;
                 if (!isShowBtn(issue_id))
