@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests
+public class BookTests
 {
     static Transform Context => GameObject.Find("/Context").transform;
 
